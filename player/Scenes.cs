@@ -152,25 +152,11 @@ public static class Scenes {
 		info.AddComponent<InfobarSetup>().infoText = Text("infoText", info, 0, 0, "").gameObject;
 		manager.infoBarPrefab = info;
 
-		GameObject finish = Sprite("finishboard", prefabs, 0, 0, -5, "win", 5, 6);
-		finish.SetActive(false);
-		finish.AddComponent<Animator>();
-		Text("finish_title", finish, 0, 2, "");
-		Text("finish_score", finish, 0, 1, "");
+		GameObject finish = Board(prefabs, "finishboard", "win", "finish_title", "finish_score", "NEXT", BoardButtons.ButtonType.NEXT);
 		Sprite("star2", finish, -0.5f, 0, -0.1f, "o", 0.6f, 0.6f);
 		Sprite("star3", finish, 0.5f, 0, -0.1f, "o", 0.6f, 0.6f);
-		BoardButton("NEXT", finish, 1, BoardButtons.ButtonType.NEXT);
-		BoardButton("MENU", finish, -1, BoardButtons.ButtonType.MENU);
 		manager.finishBoardPrefab = finish;
-
-		GameObject lose = Sprite("loseboard", prefabs, 0, 0, -5, "lose", 5, 6);
-		lose.SetActive(false);
-		lose.AddComponent<Animator>();
-		Text("lose_title", lose, 0, 2, "");
-		Text("tryagain", lose, 0, 1, "");
-		BoardButton("RELOAD", lose, 1, BoardButtons.ButtonType.RELOAD);
-		BoardButton("MENU", lose, -1, BoardButtons.ButtonType.MENU);
-		manager.loseBoardPrefab = lose;
+		manager.loseBoardPrefab = Board(prefabs, "loseboard", "lose", "lose_title", "tryagain", "RELOAD", BoardButtons.ButtonType.RELOAD);
 
 		GameObject explosion = Obj("explosion", prefabs, 0, 0, -1.5f);
 		explosion.AddComponent<ParticleSystem>();
@@ -184,8 +170,17 @@ public static class Scenes {
 		manager.scoreTextEffectPrefab = scoreText;
 	}
 
-	static void BoardButton(string name, GameObject board, float x, BoardButtons.ButtonType type) {
-		Button(name, board, x, -1.5f, -0.1f, 1.5f, 0.8f).AddComponent<BoardButtons>().type = type;
+	// A board, hidden until the level ends: two texts, a button of the type and MENU, in front of
+	// the board's collider.
+	static GameObject Board(GameObject prefabs, string name, string sprite, string title, string text, string button, BoardButtons.ButtonType type) {
+		GameObject board = Sprite(name, prefabs, 0, 0, -5, sprite, 5, 6);
+		board.SetActive(false);
+		board.AddComponent<Animator>();
+		Text(title, board, 0, 2, "");
+		Text(text, board, 0, 1, "");
+		Button(button, board, 1, -1.5f, -0.1f, 1.5f, 0.8f).AddComponent<BoardButtons>().type = type;
+		Button("MENU", board, -1, -1.5f, -0.1f, 1.5f, 0.8f).AddComponent<BoardButtons>().type = BoardButtons.ButtonType.MENU;
+		return board;
 	}
 
 	static void About() {

@@ -10,7 +10,7 @@ public class SelectManager : MonoBehaviour {
 	public static SelectManager instance;
 
 	// Seconds between the explosions along the chain.
-	public float explodeStep = 0.1f;
+	private static float EXPLODE_STEP = 0.1f;
 
 	private ArrayList selected = new ArrayList();
 
@@ -103,14 +103,14 @@ public class SelectManager : MonoBehaviour {
 				item.SetSpecialItem(Random.Range(0, 2) == 0 ? CMGameObject.VERTICAL : CMGameObject.HORIZONTAL);
 				continue;
 			}
-			item.Explode(i * explodeStep);
+			item.Explode(i * EXPLODE_STEP);
 			if(item.IsSpecialItem()){
 				item.ExplodeRowOrCol(item.specialType);
 			}
 		}
 		// Row and column explosions are delayed by 0.04 s a cell; the fall waits for the last one.
 		float rowOrColTime = Mathf.Max(manager.numberOfRows, manager.numberOfColumns) * 0.04f;
-		Invoke("ExplosionsDone", Mathf.Max(selected.Count * explodeStep, rowOrColTime) + 0.1f);
+		Invoke("ExplosionsDone", Mathf.Max(selected.Count * EXPLODE_STEP, rowOrColTime) + 0.1f);
 		selected.Clear();
 	}
 

@@ -9,7 +9,6 @@ namespace UnityEngine {
 
 	public struct Vector3 {
 		public float x, y, z;
-		public Vector3(float x, float y) : this(x, y, 0) {}
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
 
 		public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
@@ -30,8 +29,6 @@ namespace UnityEngine {
 			t = Mathf.Clamp01(t);
 			return a * (1 - t) + b * t;
 		}
-
-		public override string ToString() { return "(" + x + ", " + y + ", " + z + ")"; }
 	}
 
 	public struct Color {

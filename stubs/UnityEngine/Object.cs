@@ -69,7 +69,6 @@ namespace UnityEngine {
 		[NonSerialized] bool active = true;
 		public int layer;
 
-		public GameObject() : this("New Game Object") {}
 		public GameObject(string name) {
 			this.name = name;
 			AddComponent<Transform>();

@@ -7,8 +7,8 @@ using System.IO;
 using System.Text.Json;
 
 namespace UnityEngine {
-	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer }
-	public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32 }
+	public enum RuntimePlatform { LinuxPlayer, IPhonePlayer, Android }
+	public enum KeyCode { None = 0, Return = 13, Escape = 27 }
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
 	public class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) {} }
