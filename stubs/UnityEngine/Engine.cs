@@ -25,11 +25,8 @@ namespace UnityEngine {
 
 		// stand-in only: destroys every object and clears time, input, invokes and prefs.
 		public static void Reset() {
-			foreach (GameObject go in objects.ToArray()) MarkDestroyed(go);
-			invokes.Clear();
-			destroyQueue.Clear();
+			DestroyAll();
 			levelToLoad = null;
-			mouseTarget = null;
 			mouseWasDown = false;
 			Time.time = 0;
 			Input.Reset();
@@ -126,13 +123,18 @@ namespace UnityEngine {
 			foreach (Transform child in go.transform.children) MarkDestroyed(child.gameObject);
 		}
 
+		static void DestroyAll() {
+			foreach (GameObject go in objects.ToArray()) MarkDestroyed(go);
+			invokes.Clear();
+			destroyQueue.Clear();
+			mouseTarget = null;
+		}
+
 		// Every scene object goes; the builder makes the new scene, which then wakes.
 		static void LoadNow() {
 			string name = levelToLoad;
 			levelToLoad = null;
-			foreach (GameObject go in objects.ToArray()) MarkDestroyed(go);
-			invokes.Clear();
-			mouseTarget = null;
+			DestroyAll();
 			loading = true;
 			try {
 				scenes[name]();
