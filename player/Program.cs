@@ -73,7 +73,7 @@ public static class Program {
 
 	/// <summary>
 	/// The camera view in characters, each sprite's first letter at its centre, nearer over
-	/// farther; then the name and text of each text object.
+	/// farther; then the name and text of each text object, and the name and selection of each popup list.
 	/// </summary>
 	public static string Frame() {
 		char[,] grid = new char[Rows, Columns];
@@ -106,6 +106,7 @@ public static class Program {
 		foreach (TextMesh t in UnityEngine.Object.FindObjectsOfType<TextMesh>()) {
 			if (!string.IsNullOrEmpty(t.text) && t.renderer.enabled) frame.AppendLine(t.name + ": " + t.text);
 		}
+		foreach (UIPopupList p in UnityEngine.Object.FindObjectsOfType<UIPopupList>()) frame.AppendLine(p.name + ": " + p.selection);
 		return frame.ToString();
 	}
 }

@@ -187,7 +187,7 @@ public static class Scenes {
 		MainCamera();
 		Text("title", null, 0, 4, "ABOUT");
 		GameObject popup = Button("language", null, 0, 1.5f, 0, 3, 0.8f);
-		popup.AddComponent<UIPopupList>();
+		popup.AddComponent<UIPopupList>().selection = "English";
 		popup.AddComponent<LanguageSelection>();
 		Localization localization = Obj("localization", null, 0, 0, 0).AddComponent<Localization>();
 		localization.languages = new TextAsset[] { new TextAsset("English", ""), new TextAsset("Spanish", "") };

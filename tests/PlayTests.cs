@@ -47,7 +47,7 @@ public class PlayTests : GameTest {
 		Assert.Equal(Tile(2, 1).transform.position, CMGameManager.instance.positionTable[2][1]);
 		for (int j = 0; j < 3; j++) Assert.NotNull(Tile(0, j));
 		Assert.Equal(42, GameObject.Find("tiles").transform.childCount);
-		Assert.Equal("MOVES 19", Text("movetext"));
+		Assert.Equal("MOVES 9", Text("movetext"));
 	}
 
 	[Fact]
@@ -70,13 +70,13 @@ public class PlayTests : GameTest {
 		Engine.Run(1);
 		Assert.Equal("4", Look(Tile(2, 0).gameObject));
 		Assert.Equal("4", Look(Tile(2, 1).gameObject));
-		Assert.Equal("MOVES 20", Text("movetext"));
+		Assert.Equal("MOVES 10", Text("movetext"));
 
 		CMGameManager.instance.gameBusy = true;
 		Chain(2, 0, 2, 1, 2, 2);
 		Engine.Run(1);
 		Assert.Equal("4", Look(Tile(2, 0).gameObject));
-		Assert.Equal("MOVES 20", Text("movetext"));
+		Assert.Equal("MOVES 10", Text("movetext"));
 	}
 
 	[Fact]
@@ -89,7 +89,7 @@ public class PlayTests : GameTest {
 		Assert.True(special.IsSpecialItem());
 		Assert.NotNull(special.transform.FindChild("specialbg(Clone)"));
 		Assert.NotNull(GameObject.Find("hover(Clone)"));
-		Assert.Equal("MOVES 19", Text("movetext"));
+		Assert.Equal("MOVES 9", Text("movetext"));
 
 		Paint(5, 3, 3, 3, 4, 3, 5);
 		List<CMGameObject> line = new List<CMGameObject>();
@@ -132,7 +132,7 @@ public class PlayTests : GameTest {
 		Engine.Run(1.5f);
 		Assert.False(CMGameManager.instance.tutorialMode);
 		Assert.True(Tile(0, 0).isSelectable);
-		Assert.Equal("TARGET 1100", Text("infoText"));
+		Assert.Equal("TARGET 3600", Text("infoText"));
 	}
 
 	[Fact]
@@ -140,12 +140,12 @@ public class PlayTests : GameTest {
 		GameSettings.SaveGameData(new GameData { openedLevel = 2, stars = new ArrayList { 1, 0 } });
 		StartLevel(2);
 		SetField(CMGameManager.instance, "currentMove", 1);
-		SetField(CMGameManager.instance, "currentScore", 1500);
+		SetField(CMGameManager.instance, "currentScore", 3700);
 		Paint(4, 2, 0, 2, 1, 2, 2);
 		Chain(2, 0, 2, 1, 2, 2);
 		Engine.Run(2);
 		GameObject finish = GameObject.Find("finishboard(Clone)");
-		Assert.Equal("SCORE 1860", Text("finish_score"));
+		Assert.Equal("SCORE 4060", Text("finish_score"));
 		Assert.Equal("*", Look(finish.transform.FindChild("star2").gameObject));
 		Assert.Equal("o", Look(finish.transform.FindChild("star3").gameObject));
 		Assert.False(GameObject.Find("board").GetComponent<AudioSource>().isPlaying);
@@ -158,7 +158,7 @@ public class PlayTests : GameTest {
 
 		StartLevel(2);
 		SetField(CMGameManager.instance, "currentMove", 1);
-		SetField(CMGameManager.instance, "currentScore", 1200 - 360);
+		SetField(CMGameManager.instance, "currentScore", 3610 - 360);
 		Paint(4, 2, 0, 2, 1, 2, 2);
 		Chain(2, 0, 2, 1, 2, 2);
 		Engine.Run(2);

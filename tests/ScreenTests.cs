@@ -75,7 +75,7 @@ public class ScreenTests : GameTest {
 		Load("level");
 		Assert.Equal(42, GameObject.Find("slots").transform.childCount);
 		Assert.Equal(42, GameObject.Find("tiles").transform.childCount);
-		Assert.Equal("MOVES 20", Text("movetext"));
+		Assert.Equal("MOVES 10", Text("movetext"));
 		Assert.Equal("SCORE 0", Text("scoretext"));
 
 		Bounds top = GameObject.Find("board-top").renderer.bounds;
@@ -90,7 +90,7 @@ public class ScreenTests : GameTest {
 		Assert.Null(GameObject.Find("infobar(Clone)"));
 		Engine.Run(1);
 		Assert.Contains("chartboost: interstitial", output.ToString());
-		Assert.Equal("TARGET 1300", Text("infoText"));
+		Assert.Equal("TARGET 3620", Text("infoText"));
 
 		Application.platform = RuntimePlatform.IPhonePlayer;
 		Load("level");
