@@ -119,8 +119,8 @@ public class BitmapFontRenderer : MonoBehaviour
             return;
         }
 
-        //Creates the mesh
-        Mesh m = new Mesh();
+        //Reuses the filter's mesh
+        Mesh m = filter.mesh;
 
         //Creates the Tris
         Vector3[] vertices = new Vector3[text.Length * 4];
@@ -128,10 +128,11 @@ public class BitmapFontRenderer : MonoBehaviour
         Vector3[] normals = new Vector3[text.Length * 4];
         int[] indices = new int[text.Length * 6];
 
-        // Width covers the whole text, not one line, so alignment shifts every line by the same
-        // amount. For 3 full-width chars, fontSpacing 0.1 and fontWidth 1: 0.3 + 3 = 3.3, and
-        // middle alignment shifts left by 1.65.
-        float textWidth = fontSpacing * text.Length;
+        // Width covers one line, so alignment shifts each line by its own width. For 3 full-width
+        // chars, fontSpacing 0.1 and fontWidth 1: 0.3 + 3 = 3.3, and middle alignment shifts left
+        // by 1.65.
+        float textWidth = 0;
+        int lineStart = 0;
         float charWidth = fontWidth;
         // Height and midX carry over from the last found character; a newline or missing glyph
         // reuses them, and before any glyph they are 1 and 0.5.
@@ -160,7 +161,13 @@ public class BitmapFontRenderer : MonoBehaviour
             {
                 // Each line steps down by the previous glyph's height plus lineHeight.
                 lineY -= (fontHeight + lineHeight);
+                // The finished line is aligned by its own width, and kerning doesn't reach across.
+                for (int j = lineStart; j < vCount; ++j)
+                    vertices[j].x -= aligment == ALIGMENT.middle ? textWidth * 0.5f : (aligment == ALIGMENT.right ? textWidth : 0);
+                lineStart = vCount;
+                textWidth = 0;
                 lineX = 0;
+                lastId = -1;
             }
             else                
             {
@@ -176,9 +183,9 @@ public class BitmapFontRenderer : MonoBehaviour
                         Hashtable secondIds = (Hashtable)kernings[lastId];
                         if (secondIds[bt.Id] != null)
                         {
-                            // Kerning is scaled by the current glyph's width, not maxCharWidth.
-                            // For amount -4, width 40 and fontWidth 1, the shift is -0.1.
-                            kerningX = ((int)secondIds[bt.Id] / (float)bt.Width) * fontWidth;
+                            // Kerning is scaled like the glyphs, by maxCharWidth.
+                            // For amount -4, maxCharWidth 40 and fontWidth 1, the shift is -0.1.
+                            kerningX = ((int)secondIds[bt.Id] / (float)maxCharWidth) * fontWidth;
                         }
                     }
 
@@ -240,6 +247,7 @@ public class BitmapFontRenderer : MonoBehaviour
 
                 //Move by the spacing
                 lineX += fontSpacing;
+                textWidth += fontSpacing;
 
                 //Generates triangle indices of the quad
                 int iCount = i * 6;
@@ -261,14 +269,14 @@ public class BitmapFontRenderer : MonoBehaviour
         if (aligment == ALIGMENT.middle)//Midle alignment , offset the necesary points
         {
             float mid = textWidth * 0.5f;
-            for (int i = 0; i < vertices.Length; ++i)
+            for (int i = lineStart; i < vertices.Length; ++i)
             {
                 vertices[i].x -= mid;
             }
         }
         else if (aligment == ALIGMENT.right)
         {
-            for (int i = 0; i < vertices.Length; ++i)
+            for (int i = lineStart; i < vertices.Length; ++i)
             {
                 vertices[i].x -= textWidth;
             }

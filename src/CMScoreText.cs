@@ -33,7 +33,7 @@ public class CMScoreText : MonoBehaviour {
 		renderer.enabled=true;
 
 		Hashtable opt = new Hashtable();
-		LeanTween.moveLocalY(gameObject, transform.position.y+0.3f, vanishTime, opt);
+		LeanTween.moveLocalY(gameObject, transform.localPosition.y+0.3f, vanishTime, opt);
 		Invoke("Vanish",vanishTime);
 	}
 

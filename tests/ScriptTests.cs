@@ -20,10 +20,12 @@ public class ScriptTests : GameTest {
 		Engine.RunFrame();
 		Assert.Equal(16, MeshOf(t).vertices.Length);
 		Assert.Equal(24, MeshOf(t).triangles.Length);
+		Mesh first = MeshOf(t);
 
 		t.text = "SCORE 360";
 		Engine.RunFrame();
 		Assert.Equal(36, MeshOf(t).vertices.Length);
+		Assert.Same(first, MeshOf(t));
 	}
 
 	[Fact]
@@ -33,6 +35,7 @@ public class ScriptTests : GameTest {
 		BitmapFontRenderer right = Aligned("AB", BitmapFontRenderer.ALIGMENT.right);
 		BitmapFontRenderer lines = Aligned("A\nB", BitmapFontRenderer.ALIGMENT.left);
 		BitmapFontRenderer kerned = Aligned("AV", BitmapFontRenderer.ALIGMENT.left);
+		BitmapFontRenderer centred = Aligned("AB\nA", BitmapFontRenderer.ALIGMENT.middle);
 		Engine.RunFrame();
 
 		float width = MeshOf(left).vertices.Max(v => v.x);
@@ -46,6 +49,17 @@ public class ScriptTests : GameTest {
 
 		// "AV" is a kerning pair of the font, "AB" is not.
 		Assert.True(MeshOf(kerned).vertices[4].x < MeshOf(left).vertices[4].x);
+
+		// Each line is centred on its own width.
+		Vector3[] v3 = MeshOf(centred).vertices;
+		Assert.Equal(-v3[6].x, v3[0].x, 4);
+		Assert.Equal(-v3[14].x, v3[12].x, 4);
+
+		// With a narrower glyph, kerning is still scaled by the widest glyph, as the glyphs are.
+		BitmapFontRenderer.ParseData(new TextAsset("narrow", "char id=65 x=0 y=0 width=14 height=20\nchar id=105 x=16 y=0 width=7 height=20\nkerning first=65 second=105 amount=-2"));
+		BitmapFontRenderer narrow = Aligned("Ai", BitmapFontRenderer.ALIGMENT.left);
+		Engine.RunFrame();
+		Assert.Equal(0.25f * 12 / 14, MeshOf(narrow).vertices[4].x, 4);
 	}
 
 	[Fact]
