@@ -25,7 +25,7 @@ public class BackgroundScrolling : MonoBehaviour {
     float cameraHeight;
     Vector3 originalScale;
     bool firstStep;
-    Hashtable obj = new Hashtable();
+    Hashtable opts = new Hashtable();
     GameObject animatedObj;
     int initialScroll;
     Vector3 position;
@@ -42,9 +42,9 @@ public class BackgroundScrolling : MonoBehaviour {
         // Alternates 1.1x and original scale each second, re-invoking itself forever so the newest
         // open level keeps pulsing.
         if (firstStep) {
-            LeanTween.scale(animatedObj, originalScale * 1.1f, 1, obj);            
+            LeanTween.scale(animatedObj, originalScale * 1.1f, 1, opts);            
         } else {
-            LeanTween.scale(animatedObj, originalScale, 1, obj);
+            LeanTween.scale(animatedObj, originalScale, 1, opts);
         }
         firstStep = !firstStep;
         Invoke("Animate", 1);
@@ -148,23 +148,23 @@ public class BackgroundScrolling : MonoBehaviour {
         ScrollPage(((Vector3)buttonScrollPos[initialScroll]).y / 30);
     }
 
-    void ScrollPage(float a) {
-        a *= 30;
+    void ScrollPage(float distance) {
+        distance *= 30;
         // Clamps so the first piece never rises above y = 0 and the last piece never drops below y
         // = 0.
-        if (bgPieces[0].transform.position.y - a > 0) {
-            a = bgPieces[0].transform.position.y;
+        if (bgPieces[0].transform.position.y - distance > 0) {
+            distance = bgPieces[0].transform.position.y;
         }
 
-        if (bgPieces[bgPieces.Length - 1].transform.position.y - a < 0) {
-            a = bgPieces[bgPieces.Length - 1].transform.position.y;
+        if (bgPieces[bgPieces.Length - 1].transform.position.y - distance < 0) {
+            distance = bgPieces[bgPieces.Length - 1].transform.position.y;
         }
 
 
         for (int i = 0; i < bgPieces.Length; i++)
         {
             Vector3 pos = bgPieces[i].transform.position;
-            pos.y -= a;
+            pos.y -= distance;
             scrollPos[i] = pos; 
         }
         scroll = true;
@@ -172,7 +172,7 @@ public class BackgroundScrolling : MonoBehaviour {
         for (int i = 0; i < levelButtonList.Count; i++)
         {            
             Vector3 pos = ((GameObject)levelButtonList[i]).transform.position;
-            pos.y -= a;
+            pos.y -= distance;
             buttonScrollPos[i] = pos;
         }
     }
