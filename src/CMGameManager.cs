@@ -486,7 +486,7 @@ public class CMGameManager : MonoBehaviour {
 				
 				// Progress toward the target as a percentage. It exceeds 100 once the target is
 				// passed, and divides by zero when targetScore is 0.
-				float percent = 100 * ((float)tempScore / (float)targetScore);
+				float percent = 100 * ((float)tempScore / targetScore);
 				Debug.Log("Percent " + percent);
 				progressBar.SetProgressBar(percent);
 	
@@ -688,8 +688,7 @@ public class CMGameManager : MonoBehaviour {
 		LeanTween.cancel(gameTable[fromRow][fromCol].gameObject);
 		LeanTween.moveLocal (gameTable[fromRow][fromCol].gameObject, positionTable[toRow][toCol], .3f, objectFallOpts);
 		
-		CMGameObject gameObject = gameTable[fromRow][fromCol];
-		gameTable[toRow][toCol] = gameObject;
+		gameTable[toRow][toCol] = gameTable[fromRow][fromCol];
 		gameTable[fromRow][fromCol] = null;
 	}
 	
@@ -747,8 +746,7 @@ public class CMGameManager : MonoBehaviour {
 								LeanTween.cancel(gameTable[k][l].gameObject);
 								LeanTween.moveLocal(gameTable[k][l].gameObject, positionTable[k + 1][l], .3f, objectFallOpts);
 
-								CMGameObject gameObject = gameTable[k][l];
-								gameTable[k + 1][l] = gameObject;
+								gameTable[k + 1][l] = gameTable[k][l];
 								if(k == 0){
 									FillEmptyCells(k, l);
 								}
@@ -780,7 +778,7 @@ public class CMGameManager : MonoBehaviour {
 		}
 		
 		
-		GameObject newExplode = ((GameObject)Instantiate(effects[0]));
+		GameObject newExplode = (GameObject)Instantiate(effects[0]);
 	
 		newExplode.transform.parent = splashEffectsParent.transform;
 	

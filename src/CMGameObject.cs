@@ -83,7 +83,7 @@ public class CMGameObject : MonoBehaviour {
 		specialItem = true;
 		specialType = type;
 		specialEffect = (GameObject) GameObject.Instantiate(CMGameManager.instance.specialBgPrefab);
-		specialEffect.gameObject.transform.parent = gameObject.transform;
+		specialEffect.transform.parent = gameObject.transform;
 		specialEffect.transform.localPosition = new Vector3(0,0,1f);
 
 		hover = (GameObject) GameObject.Instantiate(CMGameManager.instance.hoverPrefab);
